@@ -27,7 +27,7 @@ public class WidenClient : IWidenClient
         if (parents != null && parents.Any())
         {
             // Parents become path segments, giving for example /v2/categories/a/b for ["a","b"].
-            url += string.Join("/", parents.Select(HttpUtility.HtmlEncode));
+            url += string.Join("/", parents.Select(Uri.EscapeDataString));
         }
 
         // The status code is not checked; an error reply is read as JSON anyway, and a non-JSON
