@@ -46,7 +46,7 @@ app.MapGet("/v2/assets/search", (string expand, string query,
         return NextBatch(scrollId, limit, expand);
     }
     var matches = assets
-        .Where(a => string.IsNullOrEmpty(category) || (string)a["category"] == category || ((string)a["category"]).StartsWith(category + "/"))
+        .Where(a => string.IsNullOrEmpty(category) || ((string)a["category"] + "/").StartsWith(category + "/"))
         .Where(a => string.IsNullOrEmpty(query) || ((string)a["filename"]).Contains(query, StringComparison.OrdinalIgnoreCase))
         .ToList();
     var items = matches.Skip(offset).Take(limit).Select(a => Expand(a, expand)).ToList();
@@ -77,8 +77,9 @@ JsonNode Expand(JsonNode asset, string expand)
     var expanded = new JsonObject();
     foreach (var section in sections)
     {
-        expanded[section] = asked.Contains(section);
-        if (!asked.Contains(section))
+        var applied = asked.Contains(section);
+        expanded[section] = applied;
+        if (!applied)
         {
             item.Remove(section);
         }
