@@ -30,9 +30,9 @@ public class WidenClient : IWidenClient
             url += string.Join("/", parents.Select(Uri.EscapeDataString));
         }
 
-        // The status code is not checked; an error reply is read as JSON anyway, and a non-JSON
-        // body throws.
+        // An error status throws HttpRequestException; a non-JSON body throws JsonException.
         var response = await httpClient.GetAsync(url).ConfigureAwait(false);
+        response.EnsureSuccessStatusCode();
         var responseObject = await response.Content
             .ReadFromJsonAsync<WidenCategoryResponse>()
             .ConfigureAwait(false);
@@ -60,6 +60,7 @@ public class WidenClient : IWidenClient
 
         var url = sbUrl.ToString();
         var response = await httpClient.GetAsync(url).ConfigureAwait(false);
+        response.EnsureSuccessStatusCode();
         return await response.Content
             .ReadFromJsonAsync<WidenAssetsResponse>()
             .ConfigureAwait(false);
@@ -72,6 +73,7 @@ public class WidenClient : IWidenClient
         var url = $"{_searchAssetsEndpoint}?scroll=true&limit={limit}&expand={expand}";
 
         var response = await httpClient.GetAsync(url).ConfigureAwait(false);
+        response.EnsureSuccessStatusCode();
         return await response.Content
             .ReadFromJsonAsync<WidenAssetsResponse>()
             .ConfigureAwait(false);
@@ -84,6 +86,7 @@ public class WidenClient : IWidenClient
         var url = $"{_listAssetsByScrollingEndpoint}?scroll_id={scrollId}&limit={limit}&expand={expand}";
 
         var response = await httpClient.GetAsync(url).ConfigureAwait(false);
+        response.EnsureSuccessStatusCode();
         return await response.Content
             .ReadFromJsonAsync<WidenAssetsResponse>()
             .ConfigureAwait(false);

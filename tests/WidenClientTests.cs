@@ -9,6 +9,7 @@ public class WidenClientTests
 {
     private readonly Queue<string> _replies = new();
     private readonly List<string> _requests = new();
+    private HttpStatusCode _status = HttpStatusCode.OK;
     private readonly IWidenClient _client;
 
     public WidenClientTests()
@@ -136,15 +137,31 @@ public class WidenClientTests
         await Assert.ThrowsAsync<JsonException>(() => _client.GetCategories(null));
     }
 
+    [Fact]
+    public async Task ErrorStatus_ThrowsInsteadOfReadingTheBody()
+    {
+        _status = HttpStatusCode.Unauthorized;
+        for (var i = 0; i < 4; i++)
+        {
+            _replies.Enqueue("""{"error":true,"description":"A bearer token is required"}""");
+        }
+
+        await Assert.ThrowsAsync<HttpRequestException>(() => _client.GetCategories(null));
+        await Assert.ThrowsAsync<HttpRequestException>(() => _client.GetAssets(null, ""));
+        await Assert.ThrowsAsync<HttpRequestException>(() => _client.GetInitialScrollAssets(""));
+        await Assert.ThrowsAsync<HttpRequestException>(() => _client.GetAssetsByScrolling("s1", ""));
+    }
+
     /// <summary>
-    /// Records each request's path and query and answers with the next queued JSON reply.
+    /// Records each request's path and query and answers with the test's status and the next queued
+    /// JSON reply.
     /// </summary>
     private class RecordingHandler(WidenClientTests test) : HttpMessageHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
             test._requests.Add(request.RequestUri.PathAndQuery);
-            return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK)
+            return Task.FromResult(new HttpResponseMessage(test._status)
             {
                 Content = new StringContent(test._replies.Dequeue(), System.Text.Encoding.UTF8, "application/json"),
             });
